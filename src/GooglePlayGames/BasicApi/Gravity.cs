@@ -1,0 +1,12 @@
+namespace GooglePlayGames.BasicApi {
+    /// <summary>
+    /// Values equal Android's Gravity constants, so they can pass through as ints.
+    /// </summary>
+    public enum Gravity {
+        TOP = 0x30,
+        BOTTOM = 0x50,
+        LEFT = 0x3,
+        RIGHT = 0x5,
+        CENTER_HORIZONTAL = 0x1,
+    }
+}
