@@ -2,6 +2,7 @@ namespace GooglePlayGames {
     using System;
     using GooglePlayGames.BasicApi;
     using GooglePlayGames.Native.PInvoke;
+    using Com.Google.Android.Gms.Games.Stats;
     internal delegate void ReportProgress(string id, double progress, Action<bool> callback);
     /// <summary>
     /// Platform hooks. GetPlayerStats answers through its callback with a status code; the IntPtr

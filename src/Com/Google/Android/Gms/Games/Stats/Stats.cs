@@ -10,4 +10,27 @@ namespace Com.Google.Android.Gms.Games.Stats
         /// </summary>
         PendingResult<Stats_LoadPlayerStatsResultObject> loadPlayerStats(GoogleApiClient arg_GoogleApiClient_1, bool arg_bool_2);
     }
+
+    /// <summary>
+    /// Inherits getStatus, so the call's status is readable next to getPlayerStats.
+    /// </summary>
+    public interface Stats_LoadPlayerStatsResult : Result {
+        PlayerStats getPlayerStats();
+    }
+
+    /// <summary>
+    /// Read-only stats; the method names keep their Java form.
+    /// </summary>
+    public interface PlayerStats {
+        float getAverageSessionLength();
+        float getChurnProbability();
+        int getDaysSinceLastPlayed();
+        int getNumberOfPurchases();
+        int getNumberOfSessions();
+        float getSessionPercentile();
+        float getSpendPercentile();
+        float getSpendProbability();
+        float getHighSpenderProbability();
+        float getTotalSpendNext28Days();
+    }
 }
