@@ -148,7 +148,7 @@ public class Program
     {
         var sb = new StringBuilder();
         sb.AppendLine("texts: " + string.Join(" | ", Engine.FindAll<Text>()
-            .Where(t => t.text.Length > 0)
+            .Where(t => t.text.Length > 0 && t.color.a > 0f)
             .Select(t => t.gameObject.name + " " + t.text)));
 
         var cells = new string[9, 7];

@@ -147,7 +147,7 @@ public class Scene
             Pool(EntityType.BrickParticle, Add("BrickParticle", prefabs, typeof(ParticleSystem)), 10),
             Pool(EntityType.StarParticle, Add("StarParticle", prefabs, typeof(ParticleSystem)), 5),
             Pool(EntityType.Digit, Add("Digit", prefabs, typeof(SpriteRenderer)), 100),
-            Pool(EntityType.LineSegment, Add("LineSegment", prefabs, typeof(SpriteRenderer)), 40),
+            Pool(EntityType.LineSegment, Add("LineSegment", prefabs, typeof(SpriteRenderer)), 60),
             Pool(EntityType.Dot, Add("Dot", prefabs, typeof(SpriteRenderer)), 10),
         };
     }
