@@ -1319,7 +1319,7 @@ public class BattleCtrl : MonoBehaviour
             int value;
             // One malformed entry throws away the whole save, so a partial board is never
             // restored.
-            if (int.TryParse(f[0], out typeInt) &&
+            if (f.Length == 4 && int.TryParse(f[0], out typeInt) &&
                 float.TryParse(f[1], NumberStyles.Float, CultureInfo.InvariantCulture, out posX) &&
                 float.TryParse(f[2], NumberStyles.Float, CultureInfo.InvariantCulture, out posY) &&
                 int.TryParse(f[3], out value))
