@@ -65,11 +65,23 @@ public class Scene
                 obj.AddComponent(type);
             }
         }
-        if (parent != prefabs)
+        if (!IsPrefab(parent))
         {
             objects[name] = obj;
         }
         return obj;
+    }
+
+    private bool IsPrefab(GameObject obj)
+    {
+        for (Transform t = obj.transform; t != null; t = t.parent)
+        {
+            if (t.gameObject == prefabs)
+            {
+                return true;
+            }
+        }
+        return false;
     }
 
     private GameObject Ui(string name, GameObject parent, float width, float height, params Type[] components)

@@ -100,5 +100,9 @@ public sealed class Game : IDisposable
         Console.SetOut(standardOut);
         Application.systemLanguage = SystemLanguage.English;
         Time.timeScale = 1f;
+        if (Directory.Exists(dataPath))
+        {
+            Directory.Delete(dataPath, true);
+        }
     }
 }

@@ -54,8 +54,6 @@ namespace UnityEngine
                 GameObject.all.Remove(go);
             }
         }
-
-        public override string ToString() { return name; }
     }
 
     public class ScriptableObject : Object
@@ -291,13 +289,7 @@ namespace UnityEngine
         }
     }
 
-    public enum Space
-    {
-        World,
-        Self
-    }
-
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform parent_;
         internal List<Transform> children = new List<Transform>();
@@ -315,8 +307,6 @@ namespace UnityEngine
         public int childCount { get { return children.Count; } }
 
         public Transform GetChild(int index) { return children[index]; }
-
-        public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
         public Vector3 lossyScale
         {
@@ -438,13 +428,6 @@ namespace UnityEngine
         {
             Engine.StopCoroutines(this, methodName);
         }
-
-        public void StopAllCoroutines()
-        {
-            Engine.StopCoroutines(this, null);
-        }
-
-        public static void print(object message) { Debug.Log(message); }
 
         internal override Component Clone()
         {

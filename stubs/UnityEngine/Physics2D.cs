@@ -18,14 +18,13 @@ namespace UnityEngine
         public bool isKinematic;
         public Vector2 velocity;
         public float gravityScale = 1f;
-        public float mass = 1f;
         internal HashSet<Collider2D> touching = new HashSet<Collider2D>();
 
         public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)
         {
             if (!isKinematic)
             {
-                velocity += mode == ForceMode2D.Impulse ? force / mass : force / mass * Time.deltaTime;
+                velocity += mode == ForceMode2D.Impulse ? force : force * Time.deltaTime;
             }
         }
 
