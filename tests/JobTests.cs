@@ -153,6 +153,7 @@ public class JobTests
             Assert.Contains(".startActivity(", game.Output);
             Assert.Contains("[Social] leaderboard " + GPGSIds.leaderboard_top_score + ": 21", game.Output);
             Assert.Contains("open URL market://details?id=com.dalvanix.brick", game.Output);
+            Assert.True(SocialUtil.IsRated());
         }
     }
 

@@ -166,4 +166,36 @@ public class RuleTests
             }
         }
     }
+
+    [Fact]
+    public void BallKeepsItsLaunchSpeedAndTurnsAFlatPathDownOnlyWhenAllowed()
+    {
+        using (new Game().Start())
+        {
+            BallCtrl ball = PoolCtrl.Instance.GetObject(EntityType.Ball).GetComponent<BallCtrl>();
+            ball.body.velocity = new Vector2(-10f, 0.2f);
+            ball.OnContact(true, false);
+            Assert.Equal(new Vector2(-10f, 0.2f), ball.body.velocity);
+
+            ball.body.velocity = new Vector2(-20f, 0.4f);
+            ball.OnContact(true, true);
+            Vector2 velocity = ball.body.velocity;
+            Assert.Equal(new Vector2(-10f, 0.2f).magnitude, velocity.magnitude, 3);
+            Assert.Equal(-175f, Mathf.Atan2(velocity.y, velocity.x) * Mathf.Rad2Deg, 1);
+        }
+    }
+
+    [Fact]
+    public void SocialUtilRemembersNeverRateAndTweetsTheScore()
+    {
+        using (var game = new Game())
+        {
+            Assert.False(SocialUtil.IsNeverRate());
+            SocialUtil.NeverRate();
+            Assert.True(SocialUtil.IsNeverRate());
+
+            SocialUtil.ShareTwiter(42);
+            Assert.Contains("open URL http://twitter.com/home?status=Amazing! I scored 42 points in", game.Output);
+        }
+    }
 }
