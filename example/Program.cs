@@ -91,7 +91,7 @@ public class Program
         }
         catch (Exception e) when (e is ArgumentException || e is IndexOutOfRangeException || e is FormatException)
         {
-            Console.WriteLine("? " + (e is ArgumentException ? e.Message : "usage: " + words[0] + " needs more numbers"));
+            Console.WriteLine("? " + (e is ArgumentException ? e.Message : words[0] + ": numbers missing or not numbers"));
         }
     }
 
