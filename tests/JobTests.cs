@@ -2,7 +2,7 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
-using Brick = TargetCtrl.TargetType;
+using Target = TargetCtrl.TargetType;
 
 /// <summary>
 /// One test a job of the game, played through the example as a user would.
@@ -61,7 +61,7 @@ public class JobTests
     {
         using (var game = new Game())
         {
-            game.SaveGame(5, 1, (Brick.Brick, 3, 1, 2), (Brick.Star, 3, 2, 0), (Brick.ItemBall, 3, 3, 0), (Brick.Brick, 0, 1, 9));
+            game.SaveGame(5, 1, (Target.Brick, 3, 1, 2), (Target.Star, 3, 2, 0), (Target.ItemBall, 3, 3, 0), (Target.Brick, 0, 1, 9));
             game.Start();
             game.Run(Game.StraightUp, "wait 5");
 
@@ -79,7 +79,7 @@ public class JobTests
     {
         using (var game = new Game())
         {
-            game.SaveGame(12, 3, (Brick.Brick, 3, 1, 1));
+            game.SaveGame(12, 3, (Target.Brick, 3, 1, 1));
             game.Start();
             string screen = game.Run(Game.StraightUp, "wait 1");
 
@@ -98,7 +98,7 @@ public class JobTests
     {
         using (var game = new Game())
         {
-            game.SaveGame(20, 1, (Brick.Brick, 0, 7, 50), (Brick.Brick, 0, 6, 50), (Brick.Brick, 0, 5, 50), (Brick.Brick, 0, 4, 50));
+            game.SaveGame(20, 1, (Target.Brick, 0, 7, 50), (Target.Brick, 0, 6, 50), (Target.Brick, 0, 5, 50), (Target.Brick, 0, 4, 50));
             Setting.SetStarCount(30);
             game.Start();
             game.Run(Game.StraightUp, "wait 4");
@@ -122,7 +122,7 @@ public class JobTests
     {
         using (var game = new Game())
         {
-            game.SaveGame(20, 1, (Brick.Brick, 0, 7, 50));
+            game.SaveGame(20, 1, (Target.Brick, 0, 7, 50));
             game.Start();
             game.Run(Game.StraightUp, "wait 4", "click Continue OnTouchBtn_Continue", "wait 1");
 
@@ -137,7 +137,7 @@ public class JobTests
         using (var game = new Game())
         {
             Setting.UpdateBestScore(30);
-            game.SaveGame(20, 1, (Brick.Brick, 0, 7, 50));
+            game.SaveGame(20, 1, (Target.Brick, 0, 7, 50));
             game.Start();
             string screen = game.Run(Game.StraightUp, "wait 4", "click Continue OnTouchBtn_NoThanks", "wait 2");
 
@@ -179,7 +179,7 @@ public class JobTests
     {
         using (var game = new Game())
         {
-            game.SaveGame(5, 1, (Brick.ItemBall, 0, 1, 0));
+            game.SaveGame(5, 1, (Target.ItemBall, 0, 1, 0));
             game.Start();
             game.Run("drag 540 1000 1000 990", "wait 9.5");
             Assert.False(game.IsShown("SpeedBtn"));
@@ -223,7 +223,7 @@ public class JobTests
             Assert.Contains("shop: ball1 ball2(locked) ball3(selected)", screen);
             Assert.Contains("[Facebook] app event new-ball", game.Output);
 
-            screen = game.Run("click ball1 OnTouchBtn_Ball", "click ball3 OnTouchBtn_Ball", "key escape");
+            game.Run("click ball1 OnTouchBtn_Ball", "click ball3 OnTouchBtn_Ball", "key escape");
             Assert.Equal(10, Setting.GetStarCount());
             Assert.False(game.IsShown("Shop"));
 
