@@ -983,7 +983,10 @@ public class BattleCtrl : MonoBehaviour
             for (int i = 0; i < finishes.Count; i++)
             {
                 PoolCtrl.Instance.ReleaseObject(finishes[i].gameObject);
-                collectedItems.Remove(finishes[i]);
+                int index = collectedItems.IndexOf(finishes[i]);
+                pp.RemoveAt(index);
+                dd.RemoveAt(index);
+                collectedItems.RemoveAt(index);
                 BonusBallAmount();
             }
             finishes.Clear();
@@ -1092,6 +1095,7 @@ public class BattleCtrl : MonoBehaviour
                 }
                 RemoveTargetObject(collectedItems[i]);
             }
+            PreCacheData();
 
             CheckTarget();
         }

@@ -148,7 +148,7 @@ public class MathUtil
 
     static public float GetSign( float value )
     {
-        return value / Mathf.Abs( value );
+        return value == 0 ? 0 : value / Mathf.Abs( value );
     }
 
     /// <summary>

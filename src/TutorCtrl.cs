@@ -5,6 +5,13 @@ public class TutorCtrl : MonoBehaviour
 {
     public GameObject hand;
 
+    private Vector2 handStartPos;
+
+    private void Awake()
+    {
+        handStartPos = hand.GetComponent<RectTransform>().anchoredPosition;
+    }
+
     private void OnEnable()
     {
         StartCoroutine(CoroutineAnimateHand());
@@ -18,7 +25,7 @@ public class TutorCtrl : MonoBehaviour
     {
         var handRectTransform = hand.GetComponent<RectTransform>();
 
-        Vector2 fromPos = handRectTransform.anchoredPosition;
+        Vector2 fromPos = handStartPos;
         Vector2 toPos = fromPos + Vector2.down*200;
 
         float duration = 1.0f;

@@ -205,6 +205,13 @@ public class JobTests
 
             Assert.Equal(board, game.program.Screen());
             Assert.False(game.IsShown("Prepare"));
+
+            // A ball item that moved into the bottom row was counted then; the save forgets it.
+            game.SaveGame(5, 1, (Target.ItemBall, 6, 7, 0), (Target.Brick, 0, 1, 50));
+            game.Start();
+            game.Run(Game.StraightUp, "wait 5", "pause");
+            game.Start();
+            Assert.Equal(".", game.Row(8)[6]);
         }
     }
 
@@ -279,6 +286,8 @@ public class JobTests
             var hand = game.Find("PrepareHand").GetComponent<RectTransform>();
             game.Run("wait 1");
             Assert.True(hand.anchoredPosition.y < -150f);
+            game.Run("close Prepare", "open Prepare", "wait 1");
+            Assert.True(hand.anchoredPosition.y > -210f);
 
             game.Run("open Shop", "click Shop OnTouchBtn_BuyPackage1", "wait 0.25");
             Assert.NotEqual(Quaternion.identity.w, game.Find("Spinner").transform.localRotation.w);

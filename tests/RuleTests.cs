@@ -100,7 +100,7 @@ public class RuleTests
     }
 
     [Fact]
-    public void ShuffleIsAPermutationAndRandomValuesLandOnSteps()
+    public void ShuffleIsAPermutationRandomValuesLandOnStepsAndZeroHasNoSign()
     {
         Random.InitState(3);
         int[] array = Enumerable.Range(0, 20).ToArray();
@@ -113,6 +113,8 @@ public class RuleTests
         var quarters = Enumerable.Range(0, 200).Select(i => MathUtil.GetRandomValue(1f, 2f, 0.25f)).Distinct().OrderBy(x => x);
         Assert.Equal(new[] { 1f, 1.25f, 1.5f, 1.75f, 2f }, quarters);
         Assert.True(Enumerable.Range(0, 200).All(i => MathUtil.GetRandomValue(0f, 1f, 0.3f) < 0.95f));
+        Assert.Equal(0f, MathUtil.GetSign(0f));
+        Assert.Equal(-1f, MathUtil.GetSign(-3f));
     }
 
     [Fact]
