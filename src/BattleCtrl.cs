@@ -39,8 +39,8 @@ public class BattleCtrl : MonoBehaviour
 
     public static bool testFirebase_IsGameOver { get; private set; }
 
-    private const float D1 = 1.0f;
-    private const float L1 = 3.0f;
+    private const float MinDragDistance = 1.0f;
+    private const float MinArrowLength = 3.0f;
     public const float BoardWidth = 11.25f;
     public const float BoardHeight = 14.464287f;
     private const int ColCount = 7;
@@ -296,23 +296,23 @@ public class BattleCtrl : MonoBehaviour
             float targetDist = Vector3.Distance(firstTargetPos, curTargetPos);
             // A drag is accepted only if it is longer than 1 unit and pulls downward. The shot
             // goes in the opposite direction, upward.
-            if (targetDist > 1 && firstTargetPos.y > curTargetPos.y)
+            if (targetDist > MinDragDistance && firstTargetPos.y > curTargetPos.y)
             {
                 // The arrow starts at 3 units long and grows 5 units for every unit of drag beyond
                 // 1. A drag of 1.4 gives 3 + 0.4 * 5 = 5.
-                arrow.SetLength(L1 + (targetDist - D1) * 5);
-                float jjj = Mathf.Atan2(firstTargetPos.y - curTargetPos.y, firstTargetPos.x - curTargetPos.x) * Mathf.Rad2Deg;
+                arrow.SetLength(MinArrowLength + (targetDist - MinDragDistance) * 5);
+                float angle = Mathf.Atan2(firstTargetPos.y - curTargetPos.y, firstTargetPos.x - curTargetPos.x) * Mathf.Rad2Deg;
                 // The angle is clamped to 10..170 degrees, so a shot can never run flat along the
                 // floor.
-                if (jjj > 170)
+                if (angle > 170)
                 {
-                    jjj = 170;
+                    angle = 170;
                 }
-                if (jjj < 10)
+                if (angle < 10)
                 {
-                    jjj = 10;
+                    angle = 10;
                 }
-                arrow.transform.localRotation = Quaternion.Euler(0f, 0f, jjj);
+                arrow.transform.localRotation = Quaternion.Euler(0f, 0f, angle);
             }
             else
             {
