@@ -514,64 +514,61 @@ public class BattleCtrl : MonoBehaviour
             getStars = MathUtil.GetShuffle(getStars);
         }
 
-        int m = 1;
-        float pss = 1f;
-        int requireScoreForSS = 25;
+        int rowType = 1;
+        float doubleRowChance = 1f;
+        int requireScoreForDoubleRow = 25;
         // Rows with double bricks start appearing only after the best score reaches 25. Setting
-        // pss to -1 makes the Random.value test always fail.
-        if (Setting.GetBestScore() < requireScoreForSS)
+        // doubleRowChance to -1 makes the Random.value test always fail.
+        if (Setting.GetBestScore() < requireScoreForDoubleRow)
         {
-            pss = -1f;
+            doubleRowChance = -1f;
         }
         else
         {
-            // pss is the chance of a row with double bricks (m of 2 or 3). It rises from 0.5 at
-            // level 1 to 0.7 at level 201.
-            pss = Mathf.Lerp(0.5f, 0.7f, (brickValue - 1) / 200f);
+            // doubleRowChance is the chance of a row with double bricks (rowType of 2 or 3). It
+            // rises from 0.5 at level 1 to 0.7 at level 201.
+            doubleRowChance = Mathf.Lerp(0.5f, 0.7f, (brickValue - 1) / 200f);
         }
-        string tempL = "ssb:" + pss;
-        if (UnityEngine.Random.value < pss)
+        if (UnityEngine.Random.value < doubleRowChance)
         {
-            float pss2 = Mathf.Lerp(0.5f, 0.7f, (brickValue - 1) / 250f);
-            m = UnityEngine.Random.value < pss2 ? 3 : 2;
-            tempL += " : ss3b:" + pss2;
+            float twoDoublesChance = Mathf.Lerp(0.5f, 0.7f, (brickValue - 1) / 250f);
+            rowType = UnityEngine.Random.value < twoDoublesChance ? 3 : 2;
         }
 
-        float pss1 = 1f;
-        int fff1 = Setting.GetPlayCount() < 5 ? 9 : 6;
-        float fff1e = 40f;
-        float fff2 = 100f;
-        float fff2e = 200;
-        // pss1 is the chance of an easy row (tss), which means fewer bricks. It is 1.1, so always
-        // easy, for early levels, then falls in stages: 0.8 to 0.55 by level 40, then 0.4 by level
-        // 100, then 0.35 from level 200 on.
-        if (brickValue < fff1)
+        float easyRowChance = 1f;
+        int firstStageStart = Setting.GetPlayCount() < 5 ? 9 : 6;
+        float firstStageEnd = 40f;
+        float secondStageEnd = 100f;
+        float thirdStageEnd = 200;
+        // easyRowChance is the chance of an easy row (isEasyRow), which means fewer bricks. It is
+        // 1.1, so always easy, for early levels, then falls in stages: 0.8 to 0.55 by level 40,
+        // then 0.4 by level 100, then 0.35 from level 200 on.
+        if (brickValue < firstStageStart)
         {
-            pss1 = 1.1f;
+            easyRowChance = 1.1f;
         }
-        else if (brickValue < fff1e)
+        else if (brickValue < firstStageEnd)
         {
-            pss1 = Mathf.Lerp(0.8f, 0.55f, ((brickValue - fff1) / (fff1e - fff1 - 1)));
+            easyRowChance = Mathf.Lerp(0.8f, 0.55f, ((brickValue - firstStageStart) / (firstStageEnd - firstStageStart - 1)));
         }
-        else if (brickValue < fff2)
+        else if (brickValue < secondStageEnd)
         {
-            pss1 = Mathf.Lerp(0.55f, 0.4f, ((brickValue - fff1e) / (fff2 - fff1e - 1)));
+            easyRowChance = Mathf.Lerp(0.55f, 0.4f, ((brickValue - firstStageEnd) / (secondStageEnd - firstStageEnd - 1)));
         }
-        else if (brickValue < fff2e)
+        else if (brickValue < thirdStageEnd)
         {
-            pss1 = Mathf.Lerp(0.4f, 0.35f, ((brickValue - fff2) / (fff2e - fff2 - 1)));
+            easyRowChance = Mathf.Lerp(0.4f, 0.35f, ((brickValue - secondStageEnd) / (thirdStageEnd - secondStageEnd - 1)));
         }
         else
         {
-            pss1 = 0.35f;
+            easyRowChance = 0.35f;
         }
-        if (m == 3)
+        if (rowType == 3)
         {
             // A row with two double bricks is made easier to balance it, up to a limit of 0.8.
-            pss1 = Mathf.Min(pss1 + 0.15f, 0.8f);
+            easyRowChance = Mathf.Min(easyRowChance + 0.15f, 0.8f);
         }
-        tempL += " : pss:" + pss1;
-        bool tss = UnityEngine.Random.value < pss1;
+        bool isEasyRow = UnityEngine.Random.value < easyRowChance;
 
         int hardAmount = 0;
         // hardCounters keeps a sliding window of recent rows, holding the summed weight of each
@@ -581,21 +578,22 @@ public class BattleCtrl : MonoBehaviour
             hardAmount += hardCounters[i];
         }
 
-        int c1 = brickValue < MinBrickValueToCheckBall ? 3 : (brickValue < 150 ? 5 : 6);
-        int c2 = brickValue < MinBrickValueToCheckBall ? 5 : 7;
+        int hardWindowSize = brickValue < MinBrickValueToCheckBall ? 3 : (brickValue < 150 ? 5 : 6);
+        int hardRowLimit = brickValue < MinBrickValueToCheckBall ? 5 : 7;
         bool isEasyGap = false;
 
         // The pity rule applies only below level 20 or above 100. Once the window is full and the
-        // mean weight per row reaches c2, the next row is forced easy and the window is reset.
+        // mean weight per row reaches hardRowLimit, the next row is forced easy and the window is
+        // reset.
         if (brickValue < MinBrickValueToCheckBall || brickValue > 100)
         {
-            if (hardCounters.Count >= c1)
+            if (hardCounters.Count >= hardWindowSize)
             {
-                if (hardAmount >= c2 * c1)
+                if (hardAmount >= hardRowLimit * hardWindowSize)
                 {
                     isEasyGap = true;
-                    tss = true;
-                    m = UnityEngine.Random.value < 0.4f || Setting.GetBestScore() < requireScoreForSS ? 1 : 2;
+                    isEasyRow = true;
+                    rowType = UnityEngine.Random.value < 0.4f || Setting.GetBestScore() < requireScoreForDoubleRow ? 1 : 2;
                     hardCounters.Clear();
                 }
             }
@@ -603,7 +601,7 @@ public class BattleCtrl : MonoBehaviour
 
         List<int> where = new List<int>();
 
-        if (m == 1)
+        if (rowType == 1)
         {
             int count;
             if (Setting.GetBestScore() < 19)
@@ -614,7 +612,7 @@ public class BattleCtrl : MonoBehaviour
             }
             else
             {
-                count = tss ? UnityEngine.Random.Range(1, 4) : UnityEngine.Random.Range(4, 7);
+                count = isEasyRow ? UnityEngine.Random.Range(1, 4) : UnityEngine.Random.Range(4, 7);
             }
 
             for (int i = 0; i < count; i++)
@@ -622,7 +620,7 @@ public class BattleCtrl : MonoBehaviour
                 where.Add(1);
             }
         }
-        else if (m == 2)
+        else if (rowType == 2)
         {
             int count;
             if (Setting.GetBestScore() < 19)
@@ -631,7 +629,7 @@ public class BattleCtrl : MonoBehaviour
             }
             else
             {
-                count = tss ? UnityEngine.Random.Range(1, 3) : UnityEngine.Random.Range(3, 6);
+                count = isEasyRow ? UnityEngine.Random.Range(1, 3) : UnityEngine.Random.Range(3, 6);
             }
 
             for (int i = 0; i < count; i++)
@@ -640,10 +638,10 @@ public class BattleCtrl : MonoBehaviour
             }
             where.Add(2);
         }
-        else if (m == 3)
+        else if (rowType == 3)
         {
             // Random.Range(1, 2) always returns 1.
-            int count = tss ? UnityEngine.Random.Range(1, 2) : UnityEngine.Random.Range(2, 5);
+            int count = isEasyRow ? UnityEngine.Random.Range(1, 2) : UnityEngine.Random.Range(2, 5);
             for (int i = 0; i < count; i++)
             {
                 where.Add(1);
@@ -653,20 +651,20 @@ public class BattleCtrl : MonoBehaviour
         }
 
         // The new row's weight is pushed into the window and the oldest entry is dropped, so the
-        // window holds at most c1 rows.
+        // window holds at most hardWindowSize rows.
         hardCounters.Add(0);
         for (int i = 0; i < where.Count; i++)
         {
             hardCounters[hardCounters.Count - 1] += where[i];
         }
-        if (hardCounters.Count > c1)
+        if (hardCounters.Count > hardWindowSize)
         {
             hardCounters.RemoveAt(0);
         }
 
         where.Add(3);
 
-        while (where.Count < 7)
+        while (where.Count < ColCount)
         {
             where.Add(0);
         }
@@ -685,14 +683,14 @@ public class BattleCtrl : MonoBehaviour
         if (createStar)
         {
             // A star takes an empty cell first. If the row has none, it replaces a single brick.
-            int findIndex1 = where.FindIndex(x => x == 0);
-            if (findIndex1 == -1)
+            int starIndex = where.FindIndex(x => x == 0);
+            if (starIndex == -1)
             {
-                findIndex1 = where.FindIndex(x => x == 1);
+                starIndex = where.FindIndex(x => x == 1);
             }
-            if (findIndex1 >= 0)
+            if (starIndex >= 0)
             {
-                where[findIndex1] = 4;
+                where[starIndex] = 4;
             }
         }
 
@@ -702,7 +700,7 @@ public class BattleCtrl : MonoBehaviour
         {
             where.Clear();
             int index = UnityEngine.Random.value < 0.5f ? UnityEngine.Random.Range(0, 2) : UnityEngine.Random.Range(5, 7);
-            for (int i = 0; i < 7; i++)
+            for (int i = 0; i < ColCount; i++)
             {
                 if (i == index)
                 {
