@@ -945,24 +945,18 @@ public class BattleCtrl : MonoBehaviour
             yield return null;
         }
 
-        List<Vector3> pp = new List<Vector3>();
+        List<Vector3> fromPositions = new List<Vector3>();
         for (int i = 0; i < collectedItems.Count; i++)
         {
-            pp.Add(collectedItems[i].transform.position);
+            fromPositions.Add(collectedItems[i].transform.position);
         }
 
-        List<float> dd = new List<float>();
-        float maxD = 0;
+        List<float> durations = new List<float>();
         for (int i = 0; i < collectedItems.Count; i++)
         {
             // Each item travels at 23 units per second. An item 4.6 units away arrives in 0.2 s
             // and adds one ball.
-            float d = Vector3.Distance(collectedItems[i].transform.position, lookBall.transform.position) / 23f;
-            dd.Add(d);
-            if (d > maxD)
-            {
-                maxD = d;
-            }
+            durations.Add(Vector3.Distance(collectedItems[i].transform.position, lookBall.transform.position) / 23f);
         }
 
         List<CollectedItemCtrl> finishes = new List<CollectedItemCtrl>();
@@ -972,8 +966,8 @@ public class BattleCtrl : MonoBehaviour
             lerpT += Time.deltaTime;
             for (int i = 0; i < collectedItems.Count; i++)
             {
-                collectedItems[i].transform.position = Vector3.Lerp(pp[i], lookBall.transform.position, lerpT / dd[i]);
-                if (lerpT > dd[i])
+                collectedItems[i].transform.position = Vector3.Lerp(fromPositions[i], lookBall.transform.position, lerpT / durations[i]);
+                if (lerpT > durations[i])
                 {
                     finishes.Add(collectedItems[i]);
                 }
@@ -982,8 +976,8 @@ public class BattleCtrl : MonoBehaviour
             {
                 PoolCtrl.Instance.ReleaseObject(finishes[i].gameObject);
                 int index = collectedItems.IndexOf(finishes[i]);
-                pp.RemoveAt(index);
-                dd.RemoveAt(index);
+                fromPositions.RemoveAt(index);
+                durations.RemoveAt(index);
                 collectedItems.RemoveAt(index);
                 BonusBallAmount();
             }
@@ -1033,7 +1027,7 @@ public class BattleCtrl : MonoBehaviour
         // About 0.134 s for one row of movement.
         float duration = 0.6f / 4.48f;
         float lerpT = 0f;
-        List<GameObject> collectedItems = new List<GameObject>();
+        List<GameObject> freedItems = new List<GameObject>();
         while (lerpT < duration)
         {
             lerpT += Time.deltaTime;
@@ -1052,7 +1046,7 @@ public class BattleCtrl : MonoBehaviour
             bool itemFreed = targets[i].transform.position.y < -BoardHeight / 2 + BrickSize && !targets[i].CompareTag("brick");
             if (itemFreed)
             {
-                collectedItems.Add(targets[i]);
+                freedItems.Add(targets[i]);
             }
         }
 
@@ -1071,16 +1065,16 @@ public class BattleCtrl : MonoBehaviour
         }
         else
         {
-            for (int i = 0; i < collectedItems.Count; i++)
+            for (int i = 0; i < freedItems.Count; i++)
             {
-                if (collectedItems[i].CompareTag("item ball"))
+                if (freedItems[i].CompareTag("item ball"))
                 {
                     BonusBallAmount();
                     UpdateBallAmountText();
 
                     GameObject dot = PoolCtrl.Instance.GetObject(EntityType.Dot);
                     dot.transform.localScale = new Vector3(.5f, .5f, 1f);
-                    dot.transform.position = new Vector3(collectedItems[i].transform.position.x, -BoardHeight / 2 + BallSize / 2f, 0f);
+                    dot.transform.position = new Vector3(freedItems[i].transform.position.x, -BoardHeight / 2 + BallSize / 2f, 0f);
                     dot.GetComponent<SpriteRenderer>().color = Color.yellow;
 
                     var d = Mathf.Max(Vector3.Distance(dot.transform.position, lookBall.transform.position) / 17f, 0.2f);
@@ -1091,7 +1085,7 @@ public class BattleCtrl : MonoBehaviour
 
                     AudioCtrl.Instance.Play(AudioCtrl.Instance.collectBall);
                 }
-                RemoveTargetObject(collectedItems[i]);
+                RemoveTargetObject(freedItems[i]);
             }
             PreCacheData();
 
@@ -1311,20 +1305,20 @@ public class BattleCtrl : MonoBehaviour
     {
         List<TargetData> list = new List<TargetData>();
         string saveDataStr = PlayerPrefs.GetString(KeySaveDataStr);
-        string[] format = saveDataStr.Split(new string[] { "_" }, StringSplitOptions.RemoveEmptyEntries);
-        for (int i = 0; i < format.Length; i++)
+        string[] entries = saveDataStr.Split(new string[] { "_" }, StringSplitOptions.RemoveEmptyEntries);
+        for (int i = 0; i < entries.Length; i++)
         {
-            string[] f = format[i].Split(new string[] { "," }, StringSplitOptions.RemoveEmptyEntries);
+            string[] fields = entries[i].Split(new string[] { "," }, StringSplitOptions.RemoveEmptyEntries);
 
             int typeInt;
             float posX, posY;
             int value;
             // One malformed entry throws away the whole save, so a partial board is never
             // restored.
-            if (f.Length == 4 && int.TryParse(f[0], out typeInt) &&
-                float.TryParse(f[1], NumberStyles.Float, CultureInfo.InvariantCulture, out posX) &&
-                float.TryParse(f[2], NumberStyles.Float, CultureInfo.InvariantCulture, out posY) &&
-                int.TryParse(f[3], out value))
+            if (fields.Length == 4 && int.TryParse(fields[0], out typeInt) &&
+                float.TryParse(fields[1], NumberStyles.Float, CultureInfo.InvariantCulture, out posX) &&
+                float.TryParse(fields[2], NumberStyles.Float, CultureInfo.InvariantCulture, out posY) &&
+                int.TryParse(fields[3], out value))
             {
                 list.Add(new TargetData((TargetCtrl.TargetType)typeInt, new Vector3(posX, posY, 0f), value));
             }
