@@ -167,11 +167,9 @@ public class MathUtil
         float d1 = v12.y * v34.x - v12.x * v34.y;
         float d2 = v12.x * v13.y - v12.y * v13.x;
 
-        float dCompare = d1;
-
         bool isIntersect = true;
 
-        if ( d1 == 0 || dCompare == 0 )
+        if ( d1 == 0 )
         {
             //not intersect
             isIntersect = false;
@@ -199,11 +197,11 @@ public class MathUtil
             if ( isIntersect )
             {
                 //Check 0 <= d2 <= d1
-                if ( dCompare > 0 )
+                if ( d1 > 0 )
                 {
-                    if ( d2 < 0 || d2 > dCompare )
+                    if ( d2 < 0 || d2 > d1 )
                     {
-                        // d2 < 0 || d2 > dCompare
+                        // d2 < 0 || d2 > d1
                         //not intersect
                         isIntersect = false;
                     }
@@ -212,8 +210,8 @@ public class MathUtil
                 }
                 else
                 {
-                    // d2 > 0 || d2 < dCompare
-                    if ( d2 > 0 || d2 < dCompare )
+                    // d2 > 0 || d2 < d1
+                    if ( d2 > 0 || d2 < d1 )
                     {
                         //not intersect
                         isIntersect = false;
