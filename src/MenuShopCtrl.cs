@@ -70,8 +70,8 @@ public class MenuShopCtrl : MonoBehaviour
 
         // Listeners are added here and removed in OnDisable, so each enable leaves exactly one
         // handler per event.
-        EventCtrl.Instance.AddListener("PurchaseStart", OnEvent_PurchaseStart);
-        EventCtrl.Instance.AddListener("PurchaseFinish", OnEvent_PurchaseFinish);
+        EventCtrl.Instance.AddListener(EventName.PurchaseStart, OnEvent_PurchaseStart);
+        EventCtrl.Instance.AddListener(EventName.PurchaseFinish, OnEvent_PurchaseFinish);
 
         priceTextPack1.text = Purchaser.Instance.GetLocalizePriceString("com.dalvanix.brick.id_package_coin1_new");
         priceTextPack2.text = Purchaser.Instance.GetLocalizePriceString("com.dalvanix.brick.id_package_coin2_new");
@@ -80,8 +80,8 @@ public class MenuShopCtrl : MonoBehaviour
 
     private void OnDisable()
     {
-        EventCtrl.Instance.RemoveListener("PurchaseStart", OnEvent_PurchaseStart);
-        EventCtrl.Instance.RemoveListener("PurchaseFinish", OnEvent_PurchaseFinish);
+        EventCtrl.Instance.RemoveListener(EventName.PurchaseStart, OnEvent_PurchaseStart);
+        EventCtrl.Instance.RemoveListener(EventName.PurchaseFinish, OnEvent_PurchaseFinish);
     }
 
     private void Update()
