@@ -29,7 +29,7 @@ public class TutorCtrl : MonoBehaviour
         Vector2 toPos = fromPos + Vector2.down*200;
 
         float duration = 1.0f;
-        float pauseDuration = 0.5f;
+        float backDuration = 0.5f;
 
         while (true)
         {
@@ -42,7 +42,7 @@ public class TutorCtrl : MonoBehaviour
             }
 
             MathUtil.Swap(ref fromPos, ref toPos);
-            MathUtil.Swap(ref duration, ref pauseDuration);
+            MathUtil.Swap(ref duration, ref backDuration);
         }
     }
 }
