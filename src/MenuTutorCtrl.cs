@@ -138,8 +138,7 @@ public class MenuTutorCtrl : MonoBehaviour
     {
         Vector2 toDir = this.touchDot.anchoredPosition - (hand.anchoredPosition + FingerDeltaPos);
         touchLine.sizeDelta = new Vector2(toDir.magnitude, 5);
-        // Atan2 gives radians; multiplied by 180/PI for degrees.
-        touchLine.transform.localRotation = Quaternion.Euler(0, 0, Mathf.Atan2(toDir.y, toDir.x) * 180 / Mathf.PI);
+        touchLine.transform.localRotation = Quaternion.Euler(0, 0, Mathf.Atan2(toDir.y, toDir.x) * Mathf.Rad2Deg);
         touchLine.anchoredPosition = hand.anchoredPosition + FingerDeltaPos;
         // The arrow hides while the drag is shorter than 30 units.
         arrow.gameObject.SetActive(toDir.magnitude > 30);
